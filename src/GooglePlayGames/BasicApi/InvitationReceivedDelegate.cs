@@ -1,0 +1,6 @@
+namespace GooglePlayGames.BasicApi
+{
+	using GooglePlayGames.BasicApi.Multiplayer;
+
+	public delegate void InvitationReceivedDelegate (Invitation invitation , bool shouldAutoAccept);
+}

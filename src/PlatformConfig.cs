@@ -1,0 +1,39 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Randomly hides optional decorations and lets the platform height be set in world terms.
+/// </summary>
+public class PlatformConfig :  UnityEngine.MonoBehaviour
+{
+    public UnityEngine.Transform OptionalItemsNode;
+    public UnityEngine.Transform PlatformNode;
+
+    public PlatformConfig()
+    {
+    }
+
+	// Use this for initialization
+    private void Start()
+    {
+        foreach (Transform transform1 in this.OptionalItemsNode)
+        {
+            // Each optional item is hidden with a 1 in 2 chance.
+            if (UnityEngine.Random.Range(0, 2) == 1)
+            {
+                transform1.gameObject.SetActive(false);
+            }
+        }
+    }
+
+	// Update is called once per frame
+    private void Update()
+    {
+    }
+
+    public void SetPlatformHeight(float newHeight)
+    {
+        // Moves the node so its world y becomes newHeight exactly.
+        this.PlatformNode.Translate(0f, -this.PlatformNode.position.y + newHeight, 0f);
+    }
+}

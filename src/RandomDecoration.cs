@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+public class RandomDecoration :  UnityEngine.MonoBehaviour
+{
+    public float DecorationProbability = 0.25f;
+
+    public RandomDecoration()
+    {
+    }
+
+	// Use this for initialization
+    private void Start()
+    {
+        // With the default 0.25, about a quarter of these objects show one random renderer; the
+        // renderers have to start disabled for this to make a difference.
+        if (UnityEngine.Random.Range(0f, 1f) <= this.DecorationProbability)
+        {
+            Renderer[] componentsInChildren1 = base.GetComponentsInChildren<Renderer>();
+            // With no child renderer the index is 0 into an empty array, which throws.
+            int num1 = UnityEngine.Random.Range(0, componentsInChildren1.Length);
+            componentsInChildren1[num1].enabled = true;
+        }
+    }
+
+	// Update is called once per frame
+    private void Update()
+    {
+    }
+}
