@@ -2,7 +2,6 @@ namespace GooglePlayGames
 {
 	using System;
 	using GooglePlayGames.BasicApi;
-	using GooglePlayGames.BasicApi.SavedGame;
 	using GooglePlayGames.Native.PInvoke;
 
 	internal interface IClientImpl
