@@ -63,8 +63,8 @@ public class InitLevel : MonoBehaviour
 
         UnityLevel.FillBlock = "Full";
 
-        // In single play LevelToLoad is passed to the parser as is, even when it came from a
-        // command-line path.
+        // In single play LevelToLoad holds the level's XML text, also when it came from a
+        // command-line file.
         if (GameManager.SinglePlay)
             GameManager.LoadedLevel = XMLLevel.LoadFromString(GameManager.LevelToLoad);
         else

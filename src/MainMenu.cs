@@ -28,7 +28,7 @@ public class MainMenu :  MonoBehaviour
                     {
                         string LevelPath = args[1];
                         GameManager.SinglePlay = true;
-                        GameManager.LevelToLoad = LevelPath;
+                        GameManager.LevelToLoad = System.IO.File.ReadAllText(LevelPath);
                         LoadManager.LoadLevel("Game");
                     }
                 }

@@ -70,7 +70,7 @@ public class UIMainMenu : MonoBehaviour
         }else {
             string encryptedProfile = PlayerPrefs.GetString ("LocalProfile");
             string decryptedJsonFile;
-            if(crypto.TryDecrypt(encryptedProfile, "PROFILE_PASSWORD_PLACEHOLDER", out decryptedJsonFile)){
+            if(crypto.TryDecrypt(encryptedProfile, "YOUR_PROFILE_ENCRYPTION_KEY", out decryptedJsonFile)){
                 GameManager.ThePlayerProfile = JsonUtility.FromJson<PlayerProfile> (decryptedJsonFile);
             }else{
                 Debug.LogError("Error loading stored profile");
@@ -183,6 +183,8 @@ public class UIMainMenu : MonoBehaviour
 
         Social.localUser.Authenticate ((bool success) => {
             if (success) {
+                PlayerPrefs.SetInt ("GooglePlayGames", 1);
+                PlayerPrefs.Save ();
                 OpenPanel (GooglePlayServices);
             }
         });
