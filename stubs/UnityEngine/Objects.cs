@@ -163,6 +163,9 @@ namespace UnityEngine
         Quaternion localRot = Quaternion.identity;
         Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
+        Vector3 world;
+        Quaternion worldRot;
+        bool dirty = true;
 
         /// <summary>Setting the parent keeps the world pose, as Unity does.</summary>
         public Transform parent
@@ -183,21 +186,47 @@ namespace UnityEngine
             parentTransform?.children.Remove(this);
             parentTransform = value;
             value?.children.Add(this);
+            Invalidate();
         }
 
-        public Vector3 localPosition { get { return local; } set { local = value; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
+        /// <summary>The world pose is kept until this transform or one above it changes.</summary>
+        void Invalidate()
+        {
+            if (dirty) return;
+            dirty = true;
+            foreach (Transform child in children) child.Invalidate();
+        }
+
+        void Refresh()
+        {
+            if (!dirty) return;
+            if (parentTransform is null)
+            {
+                world = local;
+                worldRot = localRot;
+            }
+            else
+            {
+                parentTransform.Refresh();
+                world = parentTransform.world + parentTransform.worldRot * local;
+                worldRot = parentTransform.worldRot * localRot;
+            }
+            dirty = false;
+        }
+
+        public Vector3 localPosition { get { return local; } set { local = value; Invalidate(); } }
+        public Quaternion localRotation { get { return localRot; } set { localRot = value; Invalidate(); } }
 
         public Vector3 position
         {
-            get { return parentTransform is null ? local : parentTransform.position + parentTransform.rotation * local; }
-            set { local = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position); }
+            get { Refresh(); return world; }
+            set { localPosition = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position); }
         }
 
         public Quaternion rotation
         {
-            get { return parentTransform is null ? localRot : parentTransform.rotation * localRot; }
-            set { localRot = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+            get { Refresh(); return worldRot; }
+            set { localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
         public Vector3 eulerAngles
@@ -220,7 +249,7 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z, Space relativeTo)
         {
             Quaternion turn = Quaternion.Euler(x, y, z);
-            if (relativeTo == Space.Self) localRot = localRot * turn;
+            if (relativeTo == Space.Self) localRotation = localRot * turn;
             else rotation = turn * rotation;
         }
 

@@ -173,7 +173,7 @@ namespace UnityEngine
 
             HashSet<(Collider, Collider)> overlapping = new HashSet<(Collider, Collider)>();
             Collider[] live = Engine.colliders.Where(c => c.Live).ToArray();
-            foreach (Collider a in live.Where(c => !(c.Body is null)))
+            foreach (Collider a in Engine.bodies.SelectMany(b => b.gameObject.components.OfType<Collider>()).Where(c => c.Live))
                 foreach (Collider b in live)
                     if (b.gameObject != a.gameObject && (a.isTrigger || b.isTrigger) && Overlap(a.Min, a.Max, b.Min, b.Max))
                         overlapping.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
