@@ -6,7 +6,8 @@ namespace Host
     /// <summary>
     /// The level prefabs that InitLevel names, with blank art: the geometry the character needs
     /// (cells 1.5 wide and 3 high, `floor` slabs at local y -0.2..0, back walls except at the exits)
-    /// and the project's own components where the scripts look them up.
+    /// and the project's own components where the scripts look them up. A Full cell is solid from
+    /// its own slab's place up to the slab of the cell above (local y -0.2..2.8).
     /// </summary>
     public static class Prefabs
     {
@@ -14,7 +15,7 @@ namespace Host
 
         public static void Register()
         {
-            Add("Full", c => Box(c, "floor", new Vector3(0, 1.4f, 0), new Vector3(Width, 3.2f, 2)));
+            Add("Full", c => Box(c, "Wall", new Vector3(0, 1.3f, 0), new Vector3(Width, 3, 2)));
             Add("Floor", c => { Room(c); Decoration(c); });
             Add("Empty", BackWall);
             Add("Pillar", c => { Room(c); Pillar(c); });
@@ -104,12 +105,13 @@ namespace Host
             for (int i = 0; i < 3; i++) Child(torch, "Flame" + i, Vector3.zero).AddComponent<Renderer>();
         }
 
-        /// <summary>The blade rests at z 5 behind the wall; its edge reaches the character's plane
-        /// only while BladeBehaviour attacks.</summary>
+        /// <summary>The blade rests at z 5 behind the wall; its edge (z -2.5..7.5 around it) reaches
+        /// the character's plane only while BladeBehaviour attacks.</summary>
         static void Blades(GameObject cell)
         {
             GameObject blade = Child(cell, "Blade", new Vector3(0, 1, 5));
             GameObject edge = Box(blade, "Edge", Vector3.zero, new Vector3(0.3f, 2, 10), true);
+            edge.GetComponent<BoxCollider>().center = new Vector3(0, 0, 2.5f);
             edge.AddComponent<KillWithTriggerOrCollision>();
             blade.AddComponent<BladeBehaviour>().Blades = new[] { edge.transform };
             Box(cell, "BladeCross", new Vector3(0, 1, 0), new Vector3(Width, 2, 1), true).AddComponent<BladeCrossSnapshopt>();

@@ -57,6 +57,11 @@ namespace Host
                 Console.WriteLine("No active object " + objectName);
                 return;
             }
+            if (target.GetComponent<Button>()?.interactable == false)
+            {
+                Console.WriteLine(objectName + " is not interactable");
+                return;
+            }
             var calls = target.GetComponents<MonoBehaviour>()
                 .Select(s => (script: s, method: s.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes)))
                 .Where(c => c.method != null).ToList();
