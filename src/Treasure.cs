@@ -43,7 +43,7 @@ public class Treasure : MonoBehaviour {
 		int baseNumCoins = 50;
 		
 		// Levels multiplier
-		float multiplLevel = 1 * (Mathf.Log10 (GameManager.ThePlayerProfile.CurrentLevel + 1));
+		float multiplLevel = 1 * (Mathf.Log10 (GameManager.CurrentLevel + 1));
 		float coins = baseNumCoins * multiplLevel;
 
 		// Coin multiplier
