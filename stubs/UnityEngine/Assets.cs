@@ -105,7 +105,6 @@ namespace UnityEngine
     public class AsyncOperation
     {
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
     }
 }
 

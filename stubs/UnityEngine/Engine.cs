@@ -232,7 +232,6 @@ namespace UnityEngine
                 if (load.op.progress < 0.9f) { load.op.progress = 0.9f; continue; }
                 asyncLoads.Remove(load);
                 load.op.progress = 1f;
-                load.op.isDone = true;
                 pendingLoads.Add((load.scene, LoadSceneMode.Single));
             }
         }
