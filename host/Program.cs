@@ -62,6 +62,11 @@ namespace Host
                 Console.WriteLine(objectName + " is not interactable");
                 return;
             }
+            if (Scenes.ButtonFor.TryGetValue(objectName + "." + method, out string button) && GameObject.Find(button)?.GetComponent<Button>().interactable != true)
+            {
+                Console.WriteLine("No button shown for " + objectName + " " + method + " (" + button + " is hidden or not interactable)");
+                return;
+            }
             var calls = target.GetComponents<MonoBehaviour>()
                 .Select(s => (script: s, method: s.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes)))
                 .Where(c => c.method != null).ToList();

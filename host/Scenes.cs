@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Prefabs;
@@ -11,6 +12,9 @@ namespace Host
     /// </summary>
     public static class Scenes
     {
+        /// <summary>The button that a screen reaches a method through: "Object.Method" to the button's name.</summary>
+        public static readonly Dictionary<string, string> ButtonFor = new Dictionary<string, string>();
+
         public static void Register()
         {
             Prefabs.Register();
@@ -18,6 +22,19 @@ namespace Host
             Engine.RegisterScene("LoadingScene", LoadingScene);
             Engine.RegisterScene("Game", Game);
             Engine.RegisterScene("PostLevel", PostLevel);
+        }
+
+        /// <summary>Makes the named object a button that calls the method on the target object.</summary>
+        static GameObject Reaches(GameObject button, string target, string method)
+        {
+            if (button.GetComponent<Button>() == null) button.AddComponent<Button>();
+            ButtonFor[target + "." + method] = button.name;
+            return button;
+        }
+
+        static void Buttons(GameObject panel, string target, params string[] methods)
+        {
+            foreach (string method in methods) Reaches(Child(panel, "Button" + method, Vector3.zero), target, method);
         }
 
         static Text Label(GameObject parent, string name, string text = "")
@@ -57,9 +74,12 @@ namespace Host
             ui.Credits = Panel(canvas, "CreditsPanel");
             ui.Shop = Panel(canvas, "ShopPanel");
             ui.Options = Panel(canvas, "OptionsPanel");
-            ui.ButtonCharacters = Child(ui.Shop, "ButtonCharacters", Vector3.zero).AddComponent<Button>();
-            ui.ButtonSkills = Child(ui.Shop, "ButtonSkills", Vector3.zero).AddComponent<Button>();
+            Buttons(ui.MainMenu, "UIMainMenu", "Play", "EarnGem", "OpenCredits", "OpenOptions", "OpenShop", "OpenGooglePlayServices", "QuitGame");
+            Buttons(ui.GooglePlayServices, "UIMainMenu", "ShowLeaderboards", "ShowTrophies", "Logout");
+            ui.ButtonCharacters = Reaches(Child(ui.Shop, "ButtonCharacters", Vector3.zero), "UIMainMenu", "ShowUnlockCharacters").GetComponent<Button>();
+            ui.ButtonSkills = Reaches(Child(ui.Shop, "ButtonSkills", Vector3.zero), "UIMainMenu", "ShowUnlockSkills").GetComponent<Button>();
             ui.PanelCharacters = Panel(ui.Shop, "PanelCharacters");
+            Buttons(ui.PanelCharacters, "UIMainMenu", "NextCharacter", "PreviousCharacter");
             ui.PanelSkills = Panel(ui.Shop, "PanelSkills");
             ui.CurrentCharacterText = Label(ui.PanelCharacters, "CurrentCharacterText");
             Clickable(ui.PanelCharacters, "BuyOrSelectCharacter", typeof(BuyOrSelectCharacter));
@@ -124,10 +144,10 @@ namespace Host
             ui.TextLevelOutCome = Label(canvas, "TextLevelOutCome");
             ui.TextGatheredCoins = Label(canvas, "TextGatheredCoins");
             ui.TextGatheredGems = Label(canvas, "TextGatheredGems");
-            ui.ButtonNext = Label(canvas, "ButtonNext", "NEXT").gameObject;
-            ui.ButtonRetryAd = Label(canvas, "ButtonRetryAd", "RETRY (AD)").gameObject;
-            ui.ButtonRetryGem = Label(canvas, "ButtonRetryGem", "RETRY").gameObject;
-            ui.ButtonDoRetry = Label(canvas, "ButtonDoRetry", "RETRY NOW").gameObject;
+            ui.ButtonNext = Reaches(Label(canvas, "ButtonNext", "NEXT").gameObject, "PostGameUI", "Play");
+            ui.ButtonRetryAd = Reaches(Label(canvas, "ButtonRetryAd", "RETRY (AD)").gameObject, "PostGameUI", "RetryAd");
+            ui.ButtonRetryGem = Reaches(Label(canvas, "ButtonRetryGem", "RETRY").gameObject, "PostGameUI", "RetryGems");
+            ui.ButtonDoRetry = Reaches(Label(canvas, "ButtonDoRetry", "RETRY NOW").gameObject, "PostGameUI", "ReplayLevel");
         }
     }
 }

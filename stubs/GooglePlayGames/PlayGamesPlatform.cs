@@ -43,12 +43,14 @@ namespace GooglePlayGames
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             if (SignedIn) Achievements[achievementID] = Math.Max(progress, Achievements.TryGetValue(achievementID, out double p) ? p : 0);
+            Log("achievement " + achievementID + " at " + progress + "%" + (SignedIn ? " reported" : " refused, signed out"));
             callback(SignedIn);
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
             if (SignedIn) Scores[board] = score;
+            Log("score " + score + " on " + board + (SignedIn ? " reported" : " refused, signed out"));
             callback(SignedIn);
         }
 

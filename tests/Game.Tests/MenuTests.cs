@@ -46,7 +46,7 @@ namespace Game.Tests
         static void PostLevel(bool win, int level, int gems, bool signIn = false)
         {
             CharacterMovement c = Start(Level(new[] { "####", "S__X", "####" }));
-            if (signIn) { PlayGamesPlatform.Activate(); Social.localUser.Authenticate(_ => { }); }
+            if (signIn) { PlayGamesPlatform.DebugLogEnabled = true; PlayGamesPlatform.Activate(); Social.localUser.Authenticate(_ => { }); }
             P.Coins = 100; P.Gems = gems;
             GameManager.CurrentLevel = level; GameManager.Success = win;
             GameManager.GatheredCoins = 30; GameManager.GatheredGems = 3;
@@ -72,18 +72,19 @@ namespace Game.Tests
         public void MenuPanelsShowOneAtATimeSpaceCreditsCoinsAndQuitEnds()
         {
             Menu();
-            foreach (var (m, panel) in new[] { ("OpenCredits", "CreditsPanel"), ("OpenOptions", "OptionsPanel"), ("OpenShop", "ShopPanel"), ("OpenMainMenu", "MainMenuPanel") })
+            foreach (var (m, panel) in new[] { ("OpenCredits", "CreditsPanel"), ("OpenOptions", "OptionsPanel"), ("OpenMainMenu", "MainMenuPanel"), ("OpenShop", "ShopPanel") })
             {
                 Ui(m);
                 Assert.All(Panels, n => Assert.Equal(n == panel, Obj(n).activeSelf));
+                if (m != "OpenShop") Ui("OpenMainMenu");
             }
-            Ui("OpenShop");
             Ui("ShowUnlockSkills");
             Assert.Equal(new[] { false, true, true, false }, new[] { Obj("PanelCharacters").activeSelf, Obj("PanelSkills").activeSelf, Usable("ButtonCharacters"), Usable("ButtonSkills") });
             Ui("ShowUnlockCharacters");
             Assert.Equal(new[] { true, false, false, true }, new[] { Obj("PanelCharacters").activeSelf, Obj("PanelSkills").activeSelf, Usable("ButtonCharacters"), Usable("ButtonSkills") });
             Hold(KeyCode.Space, 3);
             Assert.Equal("55499", Text("TextCoins"));
+            Ui("OpenMainMenu");
             Ui("QuitGame");
             Assert.True(Engine.QuitRequested);
         }
@@ -109,9 +110,9 @@ namespace Game.Tests
             Assert.All(Panels, n => Assert.Equal(n == "GooglePlayServicesPanel", Obj(n).activeSelf));
             Restart();
             Assert.True(PlayGamesPlatform.Instance.SignedIn);
-            UIMainMenu ui = Obj("UIMainMenu").GetComponent<UIMainMenu>();
-            ui.ShowLeaderboards();
-            ui.ShowTrophies();
+            Ui("OpenGooglePlayServices");
+            Ui("ShowLeaderboards");
+            Ui("ShowTrophies");
             Ui("Logout");
             Assert.False(PlayGamesPlatform.Instance.SignedIn);
             Assert.All(Panels, n => Assert.Equal(n == "MainMenuPanel", Obj(n).activeSelf));
@@ -185,7 +186,8 @@ namespace Game.Tests
         [Fact] // 16: a win adds the rewards, moves on, saves and reports.
         public void PostLevelWinAddsRewardsSavesAndReports()
         {
-            PostLevel(true, 4, 2, signIn: true);
+            string run = Output(() => PostLevel(true, 4, 2, signIn: true));
+            Assert.Contains("score 130 on " + GooglePlayGamesClass.leaderboard_collected_coins + " reported", run);
             Assert.Equal(new[] { "Game", "PostLevel" }, Engine.LoadedScenes);
             Assert.Equal("LEVEL COMPLETED!", Text("TextLevelOutCome"));
             Assert.Equal((130, 5, 5), (P.Coins, P.Gems, P.CurrentLevel));
@@ -196,7 +198,7 @@ namespace Game.Tests
             Assert.Equal("5", Text("TextLevel"));
         }
 
-        [Fact] // 16: a loss offers gem and ad retries; Replay, Play, MainMenu, Quit.
+        [Fact] // 16: a loss offers gem and ad retries, then Replay; MainMenu, Play after a win, Quit.
         public void PostLevelLossRetriesAndNavigates()
         {
             PostLevel(false, 4, 2, signIn: true);
@@ -206,12 +208,17 @@ namespace Game.Tests
             Click("PostGameUI", "RetryGems");
             Assert.Equal((0, 4), (P.Gems, P.CurrentLevel));
             Assert.Equal(new[] { false, false, true }, new[] { "ButtonRetryAd", "ButtonRetryGem", "ButtonDoRetry" }.Select(n => Obj(n).activeSelf));
-            Obj("ButtonDoRetry").SetActive(false);
-            Click("PostGameUI", "RetryAd");
-            Assert.True(Obj("ButtonDoRetry").activeSelf);
             Click("PostGameUI", "ReplayLevel");
             Assert.Equal(new[] { "LoadingScene", "Game" }, Scenes(4));
             Assert.Equal(100, PlayGamesPlatform.Instance.Achievements[GooglePlayGamesClass.achievement_just_one_more_try]);
+            Character.FinishLevel();
+            Engine.Frames(2);
+            Assert.Null(GameObject.Find("ButtonRetryGem"));
+            Click("PostGameUI", "RetryAd");
+            Assert.Equal(new[] { false, true }, new[] { "ButtonRetryAd", "ButtonDoRetry" }.Select(n => Obj(n).activeSelf));
+            Click("PostGameUI", "MainMenu");
+            Assert.Equal(new[] { "LoadingScene", "MainMenu", "LoadingScene", "Game" }, Scenes(9));
+            GameManager.Success = true;
             Character.FinishLevel();
             Engine.Frames(2);
             Click("PostGameUI", "Play");
@@ -219,12 +226,16 @@ namespace Game.Tests
             Assert.Contains(GameManager.LevelToLoad, Resources.LoadAll("OfflineLevels/").Select(l => l.ToString()));
             Character.FinishLevel();
             Engine.Frames(2);
-            Click("PostGameUI", "MainMenu");
-            Assert.Equal(new[] { "LoadingScene", "MainMenu", "LoadingScene", "Game" }, Scenes(9));
-            Character.FinishLevel();
-            Engine.Frames(2);
             Click("PostGameUI", "Quit");
             Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact] // Host: a method whose button is hidden does not run, as in Unity's UI.
+        public void HiddenButtonsMethodDoesNotRun()
+        {
+            PostLevel(false, 3, 1);
+            Assert.StartsWith("No button shown for PostGameUI RetryGems", Output(() => Click("PostGameUI", "RetryGems")));
+            Assert.Equal(1, P.Gems);
         }
 
         [Fact] // Rule: every character without its own entry costs DEFAULT_COST, not the "Default" entry.
