@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics (UnityEngine): axis-aligned boxes around each collider's position,
 // rotation and scale ignored. Raycasts, gravity and forces, movement that stops at solid colliders,
-// and the collision and trigger messages.
+// bodies pushed out of solid colliders, and the collision and trigger messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -161,6 +161,7 @@ namespace UnityEngine
                 if (body.isKinematic || body.destroyed || !body.gameObject.activeInHierarchy) continue;
                 if (body.useGravity) body.velocity.y += Gravity * dt;
                 Collider[] own = body.gameObject.components.OfType<Collider>().Where(c => c.Live && !c.isTrigger).ToArray();
+                PushOut(body, own);
                 for (int axis = 0; axis < 3; axis++)
                     Move(body, own, axis, body.velocity[axis] * dt, touching);
             }
@@ -200,6 +201,31 @@ namespace UnityEngine
         {
             Rigidbody body = other.Body;
             return new Collision { collider = other, rigidbody = body, transform = body?.transform ?? other.transform, relativeVelocity = relative };
+        }
+
+        /// <summary>Moves the body out of each solid collider it overlaps, along the axis of least
+        /// overlap, and zeroes its velocity along that axis when it points inward.</summary>
+        static void PushOut(Rigidbody body, Collider[] own)
+        {
+            foreach (Collider mine in own)
+                foreach (Collider other in Engine.colliders)
+                {
+                    if (other.isTrigger || other.gameObject == body.gameObject || !other.Live) continue;
+                    Vector3 min = mine.Min, max = mine.Max, oMin = other.Min, oMax = other.Max;
+                    if (!Overlap(min, max, oMin, oMax)) continue;
+                    int axis = 0;
+                    float push = float.MaxValue;
+                    for (int a = 0; a < 3; a++)
+                    {
+                        if (oMax[a] - min[a] < Math.Abs(push)) { axis = a; push = oMax[a] - min[a]; }
+                        if (max[a] - oMin[a] < Math.Abs(push)) { axis = a; push = oMin[a] - max[a]; }
+                    }
+                    Vector3 step = Vector3.zero, v = body.velocity;
+                    step[axis] = push;
+                    body.transform.position += step;
+                    if (v[axis] * push < 0) v[axis] = 0;
+                    body.velocity = v;
+                }
         }
 
         /// <summary>Moves the body along one axis, stopping at the first solid collider in the way.</summary>

@@ -67,7 +67,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FallingPastALedgeWithHangHeldHangsThenClimbsOrReleases()
+        public void FallingPastALedgeWithHangHeldHangsThenClimbsOrReleasesDownTheWall()
         {
             CharacterMovement c = Start(Level(new[] { "S._", "#_#" }));
             Input.Hold(KeyCode.LeftShift);
@@ -87,6 +87,10 @@ namespace Game.Tests
             Input.Release(KeyCode.LeftShift);
             Engine.Frames(2);
             Assert.Equal(Release, Character.CurrentState);
+            Engine.Frames(60);
+            Assert.Equal((Stand, 2, -3), (Character.CurrentState, System.Math.Round(Position.x, 1), System.Math.Round(Position.y, 1)));
+            Hold(KeyCode.UpArrow, 2);
+            Assert.NotEqual(Finish, Character.CurrentState);
         }
 
         [Fact]

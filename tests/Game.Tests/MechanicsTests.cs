@@ -64,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void AMovingPlatformCarriesWhatRestsOnIt()
         {
-            Start(Level(new[] { "S_M_" }));
+            Start(Level(new[] { "S.M.", "#..." }));
             Transform platform = Cell("2_0").GetComponentInChildren<MovingPlatformBehaviour>().transform;
             Engine.Frames(5);
             Character.transform.position = platform.position + new Vector3(0, 0.05f, 0);
