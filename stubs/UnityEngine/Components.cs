@@ -109,14 +109,13 @@ namespace UnityEngine.SocialPlatforms
         void ShowLeaderboardUI();
     }
 
-    /// <summary>The platform before any other is activated: it records reports and answers false.</summary>
+    /// <summary>The platform before any other is activated: it answers false.</summary>
     public class Local : ISocialPlatform, ILocalUser
     {
-        public readonly List<string> Reports = new List<string>();
         public ILocalUser localUser => this;
         public void Authenticate(Action<bool> callback) => callback(false);
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Reports.Add(achievementID + " " + progress); callback(false); }
-        public void ReportScore(long score, string board, Action<bool> callback) { Reports.Add(board + " " + score); callback(false); }
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback(false);
+        public void ReportScore(long score, string board, Action<bool> callback) => callback(false);
         public void ShowAchievementsUI() { }
         public void ShowLeaderboardUI() { }
     }

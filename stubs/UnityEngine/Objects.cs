@@ -137,8 +137,8 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
         public Transform transform => go.transform;
-        public string tag { get { return go.tag; } set { go.tag = value; } }
-        public override string name { get { return go.name; } set { go.name = value; } }
+        public string tag => go.tag;
+        public override string name => go.name;
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);

@@ -16,7 +16,6 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
         public PhysicMaterial material;
 
@@ -24,7 +23,7 @@ namespace UnityEngine
         internal abstract Vector3 Center { get; }
         internal Vector3 Min => transform.position + Center - HalfSize;
         internal Vector3 Max => transform.position + Center + HalfSize;
-        internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy;
+        internal bool Live => !destroyed && gameObject.activeInHierarchy;
         internal Rigidbody Body => gameObject.GetComponent<Rigidbody>();
     }
 
@@ -75,7 +74,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform => collider?.transform;
     }
@@ -104,7 +102,7 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(origin, direction, out _, maxDistance);
 
-        /// <summary>The nearest enabled, solid collider of an active object that the ray enters
+        /// <summary>The nearest solid collider of an active object that the ray enters
         /// within maxDistance; one that contains the origin is not hit.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
@@ -132,7 +130,7 @@ namespace UnityEngine
                 }
                 if (miss || enter >= best) continue;
                 best = enter;
-                hitInfo = new RaycastHit { distance = enter, point = origin + dir * enter, collider = c };
+                hitInfo = new RaycastHit { distance = enter, collider = c };
             }
             return !(hitInfo.collider is null);
         }
