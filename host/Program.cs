@@ -57,14 +57,11 @@ namespace Host
                 Console.WriteLine("No active object " + objectName);
                 return;
             }
-            if (target.GetComponent<Button>()?.interactable == false)
+            // The method's own button where the scene places one, else the object itself.
+            GameObject button = Scenes.ButtonFor.TryGetValue(objectName + "." + method, out string buttonName) ? GameObject.Find(buttonName) : target;
+            if (button == null || button.GetComponent<Button>()?.interactable == false)
             {
-                Console.WriteLine(objectName + " is not interactable");
-                return;
-            }
-            if (Scenes.ButtonFor.TryGetValue(objectName + "." + method, out string button) && GameObject.Find(button)?.GetComponent<Button>().interactable != true)
-            {
-                Console.WriteLine("No button shown for " + objectName + " " + method + " (" + button + " is hidden or not interactable)");
+                Console.WriteLine("No button shown for " + objectName + " " + method + " (hidden or not interactable)");
                 return;
             }
             var calls = target.GetComponents<MonoBehaviour>()

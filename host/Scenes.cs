@@ -24,10 +24,10 @@ namespace Host
             Engine.RegisterScene("PostLevel", PostLevel);
         }
 
-        /// <summary>Makes the named object a button that calls the method on the target object.</summary>
+        /// <summary>Makes the object a button that calls the method on the target object.</summary>
         static GameObject Reaches(GameObject button, string target, string method)
         {
-            if (button.GetComponent<Button>() == null) button.AddComponent<Button>();
+            button.AddComponent<Button>();
             ButtonFor[target + "." + method] = button.name;
             return button;
         }
