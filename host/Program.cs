@@ -17,6 +17,7 @@ namespace Host
         {
             Scenes.Register();
             Engine.Load("MainMenu");
+            Engine.Frames(1);
             Console.WriteLine("MainMenu loaded. Commands: frames N, hold KEY, release KEY, click OBJECT METHOD, load SCENE, show, quit");
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -37,7 +38,7 @@ namespace Host
                     case "hold": Input.Hold(Enum.Parse<KeyCode>(words[1], true)); break;
                     case "release": Input.Release(Enum.Parse<KeyCode>(words[1], true)); break;
                     case "click": Click(words[1], words[2]); break;
-                    case "load": Engine.Load(words[1]); break;
+                    case "load": Engine.Load(words[1]); Engine.Frames(1); break;
                     case "show": Show(); break;
                     default: Console.WriteLine("Unknown command: " + words[0]); break;
                 }
@@ -48,7 +49,7 @@ namespace Host
             }
         }
 
-        /// <summary>Calls the public method on the active object's scripts, as a UI button does.</summary>
+        /// <summary>Calls the public method on the active object's scripts, as a UI button does, then runs the frame the click came in.</summary>
         static void Click(string objectName, string method)
         {
             GameObject target = GameObject.Find(objectName);
@@ -73,6 +74,7 @@ namespace Host
                 try { call.method.Invoke(call.script, null); }
                 catch (TargetInvocationException e) { Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
             }
+            if (calls.Count > 0) Engine.Frames(1);
         }
 
         static void Show()

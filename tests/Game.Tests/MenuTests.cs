@@ -130,19 +130,31 @@ namespace Game.Tests
             Ui("NextCharacter");
             Ui("NextCharacter");
             Assert.Equal(("Knight", "Knight"), (Text("CurrentCharacterText"), Avatar()));
-            Engine.Frame();
             Assert.Equal(("10000 coins", false), (Label("BuyOrSelectCharacter"), Usable("BuyOrSelectCharacter")));
             P.Coins = 10000;
             Engine.Frame();
             Assert.Equal(("Buy ( +10000 coins)", true), (Label("BuyOrSelectCharacter"), Usable("BuyOrSelectCharacter")));
             Click("BuyOrSelectCharacter", "SelectOrBuy");
             Assert.Equal((0, "Explorer Knight", "Explorer"), (P.Coins, P.UnlockedCharacters, P.SelectedCharacter));
-            Engine.Frame();
             Assert.Equal("Select", Label("BuyOrSelectCharacter"));
             Click("BuyOrSelectCharacter", "SelectOrBuy");
             Restart();
             Ui("OpenShop");
             Assert.Equal(("Knight", 0, "Knight"), (P.SelectedCharacter, P.Coins, Avatar()));
+        }
+
+        [Fact] // Host: each click runs its frame, so the next click meets buttons that have started and updated.
+        public void ShopClicksInARowBuyTheKnightBeforeSelectingIt()
+        {
+            Menu();
+            foreach (string line in new[] { "hold Space", "frames 2", "release Space", "click UIMainMenu OpenShop", "click UIMainMenu NextCharacter", "click BuyOrSelectCharacter SelectOrBuy" })
+                Host.Program.Run(line);
+            Assert.Equal((45499, "Explorer Knight", "Explorer"), (P.Coins, P.UnlockedCharacters, P.SelectedCharacter));
+            Assert.Equal("Select", Label("BuyOrSelectCharacter"));
+            Click("BuyOrSelectCharacter", "SelectOrBuy");
+            Ui("ShowUnlockSkills");
+            Assert.Equal("", Output(() => Click("BuySkillExtraEnergy", "Buy")).Replace("44999\n", ""));
+            Assert.Equal((44999, "Knight", 1), (P.Coins, P.SelectedCharacter, P.AbilityMaxHealth));
         }
 
         [Fact] // 6: each skill shows its cost, is locked when poor, buys its own level; levels show.
@@ -152,7 +164,6 @@ namespace Game.Tests
             P.Coins = 499;
             Ui("OpenShop");
             Ui("ShowUnlockSkills");
-            Engine.Frame();
             Assert.All(Skills, s => Assert.Equal(("500 coins", false), (Label(s), Usable(s))));
             P.Coins = 1500;
             Engine.Frame();
@@ -173,7 +184,7 @@ namespace Game.Tests
         {
             Menu();
             Ui("Play");
-            Engine.Frames(2);
+            Engine.Frames(1);
             Text shown = Obj("Percentage").GetComponent<Text>();
             Assert.Equal(("0", "LoadingScene"), (shown.text, Engine.LoadedScenes.Single()));
             Engine.Frame();
@@ -247,7 +258,6 @@ namespace Game.Tests
             for (int i = 1; i < UnlockCharactersManager.CharacterNames.Length; i++)
             {
                 Ui("NextCharacter");
-                Engine.Frame();
                 Assert.Equal(("10000 coins", false), (Label("BuyOrSelectCharacter"), Usable("BuyOrSelectCharacter")));
             }
         }
@@ -273,7 +283,6 @@ namespace Game.Tests
             P.AbilitySpawnGem = level;
             Ui("OpenShop");
             Ui("ShowUnlockSkills");
-            Engine.Frame();
             Assert.Equal((text, usable), (Label("BuySkillIncreaseGemProbability"), Usable("BuySkillIncreaseGemProbability")));
             Assert.Equal(level, Alphas("UpdateSkillGemProbability").Count(a => a == 1));
         }
