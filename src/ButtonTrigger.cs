@@ -28,15 +28,18 @@ public class ButtonTrigger : MonoBehaviour {
 
     void OnTriggerEnter(Collider other)
     {
+        if (other.tag != "Character")
+            return;
+
         foreach (ButtonAction action in Actions)
         {
             if (action.ActionType == string.Empty || action.ActionX == string.Empty || action.ActionY == string.Empty)
-                return;
+                continue;
 
             GameObject goBlock = GameObject.Find(action.ActionX + "_" + action.ActionY);
 
             if (goBlock == null)
-                return;
+                continue;
 
             Gate[] gates = goBlock.GetComponentsInChildren<Gate>();
             foreach (Gate g in gates)

@@ -55,7 +55,7 @@ public class CameraSideFollow : MonoBehaviour
             difference.z = Mathf.Clamp(difference.z, -thresh, thresh);
         }
 
-        transform.Translate(difference);
+        transform.Translate(difference, Space.World);
         transform.LookAt(ObjectToFollow.transform);
     }
 }

@@ -194,7 +194,7 @@ public class CharacterMovement : MonoBehaviour {
 		}
 		
 		// GodMode is cleared first so that this key always kills, even when god mode is on.
-		if (Input.GetKeyDown(KeyCode.K)) {
+		if (Input.GetKey(KeyCode.K)) {
 			GodMode = false;
 			Kill("Suicide");	
 			return;
@@ -615,7 +615,7 @@ public class CharacterMovement : MonoBehaviour {
 	void HangLeft() {
 		float DistanceFromTheWall = 0.35f;
 		// Moves the character so it sits 0.35 from the wall. A hit at 0.6 gives a correction of
-		// -0.25, a step of 0.25 toward the wall, since left faces local -z here.
+		// -0.25, a step of 0.25 toward the wall along local +z, the way the character faces.
 		float Correction = DistanceFromTheWall - HangRaycastInfoLeft.distance;
 		GetComponent<Rigidbody>().transform.Translate(0, 0, -Correction);
 		GetComponent<Rigidbody>().isKinematic = true;
@@ -626,7 +626,7 @@ public class CharacterMovement : MonoBehaviour {
 	void HangRight() {
 		float DistanceFromTheWall = 0.35f;
 		float Correction = DistanceFromTheWall - HangRaycastInfoRight.distance;
-		GetComponent<Rigidbody>().transform.Translate(0, 0, Correction);
+		GetComponent<Rigidbody>().transform.Translate(0, 0, -Correction);
 		GetComponent<Rigidbody>().isKinematic = true;
 		GetComponent<Rigidbody>().useGravity = false;
 		ChangeState(CharacterState.Hang);

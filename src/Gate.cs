@@ -109,7 +109,8 @@ public class Gate :  UnityEngine.MonoBehaviour
                     // Rotation is not scaled by deltaTime, so SpeedOpen counts degrees per frame
                     // and the opening speed depends on frame rate.
                     base.transform.Rotate(0f, this.SpeedOpen, 0f,Space.World);
-                    if (base.transform.localRotation.eulerAngles.y > (this.OriginalRotation + this.Amplitude))
+                    // The turn is measured from the start angle in 0..360, so it stops past 360 too.
+                    if ((base.transform.localRotation.eulerAngles.y - this.OriginalRotation + 360f) % 360f > this.Amplitude)
                     {
                         this.CurrentState = Gate.GateState.Stopped;
                     }
@@ -117,9 +118,9 @@ public class Gate :  UnityEngine.MonoBehaviour
                 else if (this.Direction == Gate.GateDirection.Inverse)
                 {
                     base.transform.Rotate(0f, -this.SpeedOpen, 0f,Space.World);
-                    // Euler angles are reported in 0..360, so the inverse turn is measured from
-                    // 360 downward, e.g. from 0 with Amplitude 90 it stops below 270.
-                    if (base.transform.localRotation.eulerAngles.y < ((360f - this.OriginalRotation) - this.Amplitude))
+                    // Euler angles are reported in 0..360, so the inverse turn is measured downward
+                    // from the start angle, e.g. from 0 with Amplitude 90 it stops below 270.
+                    if ((this.OriginalRotation - base.transform.localRotation.eulerAngles.y + 360f) % 360f > this.Amplitude)
                     {
                         this.CurrentState = Gate.GateState.Stopped;
                     }

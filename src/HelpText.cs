@@ -18,6 +18,9 @@ public class HelpText : MonoBehaviour {
 	public GUISkin Skin;
 	public GameObject ShowWhileVisible;
 	public GameObject ShowWhileHidden;
+	// Left Shift is read in Update, which sees every frame, and kept for the trigger callback of the
+	// next physics step: 2 until that step's FixedUpdate, then 1, then 0.
+	int ShiftPressSteps = 0;
 
 	// Use this for initialization
 	void Start () {
@@ -42,6 +45,13 @@ public class HelpText : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		if (Input.GetKeyDown (KeyCode.LeftShift))
+			ShiftPressSteps = 2;
+	}
+	
+	void FixedUpdate () {
+		if (ShiftPressSteps > 0)
+			ShiftPressSteps--;
 	}
 	
 	void LateUpdate () {
@@ -69,10 +79,9 @@ public class HelpText : MonoBehaviour {
 		else
 		// Request user to press the interact button to show or hide the text.
 		{
-			// GetKeyDown is true for only one frame, so the toggle happens only if a trigger
-			// callback runs during that frame.
-			if (Input.GetKeyDown (KeyCode.LeftShift))
+			if (ShiftPressSteps > 0)
 			{
+				ShiftPressSteps = 0;
 				if(Visible)
 					Hide();
 				else
@@ -81,7 +90,7 @@ public class HelpText : MonoBehaviour {
 		}
 		
 		// Edit height here if platform dimensions change
-		Vector3 playerPos = other.transform.localPosition + new Vector3(0, 0.5f, 0);
+		Vector3 playerPos = other.transform.position + new Vector3(0, 0.5f, 0);
 		// Overwritten by the branch below in every case.
 		Position = Camera.main.WorldToScreenPoint(playerPos);
 		

@@ -24,8 +24,9 @@ public class InitLevel : MonoBehaviour
             GameManager.PlayerEnergy = GameManager.PlayerEnergy * 2;
         }
         GameManager.PlayerLives = 1;
-        // Dictionary-style Add throws on a key that is already present, so the table has to be
-        // empty when Start runs; the Clear at the end makes the next load work.
+        // Dictionary-style Add throws on a key that is already present, so the table is emptied
+        // first, also after a load that threw before the Clear at the end.
+        UnityLevel.CellToPrefab.Clear();
         UnityLevel.CellToPrefab.Add("Normal Cells", "Full");
         UnityLevel.CellToPrefab.Add(@"Normal Cells\Wall", "Full");
         UnityLevel.CellToPrefab.Add(@"Normal Cells\Floor\Landable\Floor", "Floor");

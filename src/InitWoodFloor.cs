@@ -17,9 +17,9 @@ public class InitWoodFloor : BlockInit {
     {
         LevelX = x;
         LevelY = y;
-        // Reads x - 1 with no bounds check, so a cell at x = 0 is out of range; the left
-        // neighbour's object must already exist under the name "x_y".
-        if (GameManager.LoadedLevel.Cells[x - 1, y].Name == cell.Name)
+        // A cell at x = 0 has no left neighbour and starts a run; the left neighbour's object must
+        // already exist under the name "x_y".
+        if (x > 0 && GameManager.LoadedLevel.Cells[x - 1, y].Name == cell.Name)
         {
             GameObject other = GameObject.Find((x - 1) + "_" + y);
             float oldDx = other.GetComponent<InitWoodFloor>().GetPlatformDisplacementX();

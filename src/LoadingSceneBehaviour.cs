@@ -23,7 +23,7 @@ public class LoadingSceneBehaviour : MonoBehaviour
         if (!LoadManager.Destroy)
         {
             gameObject.SetActive(false);
-            Destroy(this);
+            Destroy(gameObject);
             LoadManager.Destroy = true;
         }
     }

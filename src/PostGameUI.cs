@@ -96,6 +96,7 @@ public class PostGameUI : MonoBehaviour {
         GameManager.ThePlayerProfile.CurrentLevel = GameManager.CurrentLevel;
         GameManager.ThePlayerProfile.Gems -= GetRetryGems();
         GameManager.SaveProfile ();
+        TextGatheredGems.text = GameManager.ThePlayerProfile.Gems.ToString ();
 
         ButtonRetryAd.SetActive(false);
         ButtonRetryGem.SetActive(false);

@@ -54,7 +54,7 @@ public class RandomChild :  UnityEngine.MonoBehaviour
         List<Transform> list1 = new List<Transform>();
         foreach (Transform transform1 in objArray1)
         {
-            if (transform1.parent.GetInstanceID() != base.transform.GetInstanceID())
+            if (transform1.parent == null || transform1.parent.GetInstanceID() != base.transform.GetInstanceID())
             {
                 continue;
             }

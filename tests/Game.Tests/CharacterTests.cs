@@ -91,6 +91,12 @@ namespace Game.Tests
             Assert.Equal((Stand, 2, -3), (Character.CurrentState, System.Math.Round(Position.x, 1), System.Math.Round(Position.y, 1)));
             Hold(KeyCode.UpArrow, 2);
             Assert.NotEqual(Finish, Character.CurrentState);
+
+            Start(Level(new[] { "S._", "#_#" }));
+            Input.Hold(KeyCode.LeftShift);
+            Hold(KeyCode.RightArrow, 13);
+            Engine.Frames(60);
+            Assert.Equal((Hang, 2.15), (Character.CurrentState, System.Math.Round(Position.x, 2)));
         }
 
         [Fact]

@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class LevelBuildTests
     {
-        static readonly string[] Row = { "######", "tSOWWH", "#G_DX#" };
+        static readonly string[] Row = { "######", "WSOWWH", "#G_DX#" };
 
         [Fact]
         public void InitLevelBuildsEveryCellSetsUpBlocksAndPlacesTheCharacter()

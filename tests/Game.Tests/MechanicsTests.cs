@@ -36,6 +36,17 @@ namespace Game.Tests
             Assert.Equal(closed + gate.Amplitude, gate.transform.position.y, 3);
             Engine.Frames(100);
             Assert.Equal(closed, gate.transform.position.y, 3);
+
+            foreach (var (direction, start, stop) in new[] { (Gate.GateDirection.Normal, 300f, 21f), (Gate.GateDirection.Inverse, 90f, 9f) })
+            {
+                gate = new GameObject("RotatingGate").AddComponent<Gate>();
+                (gate.Type, gate.Direction, gate.Amplitude) = (Gate.GateType.Rotate, direction, 80);
+                gate.transform.rotation = Quaternion.Euler(0, start, 0);
+                Engine.Frame();
+                gate.Open();
+                Engine.Frames(40);
+                Assert.Equal((Gate.GateState.Stopped, stop), (gate.CurrentState, MathF.Round(gate.transform.rotation.eulerAngles.y)));
+            }
         }
 
         [Fact]
@@ -95,6 +106,16 @@ namespace Game.Tests
             Assert.Equal(Position.x, Camera.main.transform.position.x, 0);
             Assert.Equal(1, Cell("1_0").FindChild("Torch").childCount);
             Assert.InRange(Cell("2_0").GetComponentsInChildren<Renderer>().Count(r => r.enabled), 0, 1);
+            GameObject torch = new GameObject("Torch");
+            for (int i = 0; i < 3; i++) Host.Prefabs.Child(torch, "Flame" + i, Vector3.zero);
+            torch.AddComponent<RandomChild>();
+            Engine.Frame();
+            Assert.Equal(1, torch.transform.childCount);
+
+            Start(Level(new[] { "S.", "#_" }));
+            Input.Hold(KeyCode.RightArrow);
+            for (int i = 0; i < 50; i++, Engine.Frame())
+                Assert.Equal((Position + new Vector3(0, 1.5f, -10)).ToString(), Camera.main.transform.position.ToString());
         }
 
         [Fact]

@@ -42,6 +42,7 @@ namespace PlatformFramework.Core
         public static void CloseLog()
         {
             LogMessage("Closing Log.");
+            Enabled = false;
             tw.Close();
         }
     }

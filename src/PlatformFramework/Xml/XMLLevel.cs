@@ -88,6 +88,13 @@ namespace PlatformFramework.Xml
             root.SetAttribute("Width", level.Width.ToString());
             root.SetAttribute("Height", level.Height.ToString());
             root.SetAttribute("Code", level.ConfirmationCode);
+            // Optional attributes are written only when set, so a load gives null again otherwise.
+            if (level.TimeStamp != null)
+                root.SetAttribute("timestamp", level.TimeStamp);
+            if (level.LevelId != null)
+                root.SetAttribute("levelid", level.LevelId);
+            if (level.QuestVariant != null)
+                root.SetAttribute("questvariant", level.QuestVariant);
             // Cells are written column by column, which also sets the text GenerateCode hashes.
             for (int x = 0; x < level.Width; x++)
                 for (int y = 0; y < level.Height; y++)
