@@ -14,38 +14,37 @@ public class InitButton : BlockInit
 
     public override void Init(Cell cell, int x, int y)
     {
-        string text1 = cell.Params;
+        string parameters = cell.Params;
         // Replaces any previous actions, so calling Init again does not stack them.
         base.gameObject.GetComponentInChildren<ButtonTrigger>().Actions = new List<ButtonAction>();
 		
         // Event form: text split on '@', the first piece skipped, and every later piece read as
         // "(x,y...)" up to its first ')'.
-        if (text1.StartsWith("Event"))
+        if (parameters.StartsWith("Event"))
         {
-            Debug.Log(text1);
-            string[] textArray1 = text1.Split(new char[] { '@' });
-            List<string> list1 = new List<string>(textArray1);
-            list1.RemoveAt(0);
+            Debug.Log(parameters);
+            List<string> events = new List<string>(parameters.Split(new char[] { '@' }));
+            events.RemoveAt(0);
 			
-            foreach (string text2 in list1)
+            foreach (string eventText in events)
             {
                 // Throws when a piece has no ')' or is empty; this branch has no try.
-                string text3 = text2.Substring(1, text2.IndexOf(")") - 1);
-                string[] textArray2 = text3.Split(new char[] { ',' });
-                ButtonAction action1 = new ButtonAction();
+                string coordinates = eventText.Substring(1, eventText.IndexOf(")") - 1);
+                string[] coordinateParts = coordinates.Split(new char[] { ',' });
+                ButtonAction eventAction = new ButtonAction();
                 // The cell name sets the action: "Raise" gives "O" and "Drop" gives "C"; any other
                 // name leaves the type unset.
                 if (cell.Name.EndsWith("Raise"))
                 {
-                    action1.ActionType = "O";
+                    eventAction.ActionType = "O";
                 }
                 else if (cell.Name.EndsWith("Drop"))
                 {
-                    action1.ActionType = "C";
+                    eventAction.ActionType = "C";
                 }
-                action1.ActionX = textArray2[0];
-                action1.ActionY = textArray2[1];
-                base.gameObject.GetComponentInChildren<ButtonTrigger>().Actions.Add(action1);
+                eventAction.ActionX = coordinateParts[0];
+                eventAction.ActionY = coordinateParts[1];
+                base.gameObject.GetComponentInChildren<ButtonTrigger>().Actions.Add(eventAction);
             }
         }
         else
@@ -54,12 +53,12 @@ public class InitButton : BlockInit
             // parsed, so with too few words it stays in the list half filled.
             try
             {
-                ButtonAction action2 = new ButtonAction();
-                base.gameObject.GetComponentInChildren<ButtonTrigger>().Actions.Add(action2);
-                string[] textArray3 = text1.Split(new char[] { ' ' });
-                action2.ActionType = textArray3[0];
-                action2.ActionX = textArray3[1];
-                action2.ActionY = textArray3[2];
+                ButtonAction action = new ButtonAction();
+                base.gameObject.GetComponentInChildren<ButtonTrigger>().Actions.Add(action);
+                string[] words = parameters.Split(new char[] { ' ' });
+                action.ActionType = words[0];
+                action.ActionX = words[1];
+                action.ActionY = words[2];
             }
             catch
             {

@@ -29,11 +29,11 @@ public class MovingPlatformBehaviour :  UnityEngine.MonoBehaviour
 
     public string MovingPlatformLogInfo()
     {
-        string text1 = "MovingPlatform " + this.Speed;
-        text1 = text1 + " " + this.originalX;
-        text1 = text1 + " " + this.minX;
-        text1 = text1 + " " + this.maxX;
-        return text1;
+        string info = "MovingPlatform " + this.Speed;
+        info = info + " " + this.originalX;
+        info = info + " " + this.minX;
+        info = info + " " + this.maxX;
+        return info;
     }
 
 	// Use this for initialization
@@ -57,23 +57,23 @@ public class MovingPlatformBehaviour :  UnityEngine.MonoBehaviour
 
     private void FixedUpdate()
     {
-        float num1 = this.Amplitude / this.Speed;
+        float period = this.Amplitude / this.Speed;
         // Phase from level time, e.g. a cycle of 5 s at 7 s is 2 s in, 0.4 of the cycle, and still
         // moving to maxX.
-        float num2 = Time.timeSinceLevelLoad % num1;
-        float num3 = num2 / num1;
+        float timeInPeriod = Time.timeSinceLevelLoad % period;
+        float phase = timeInPeriod / period;
         // Moves to world x 0 and then to the eased target, which gives an absolute position using
         // Translate; this is exact only while the transform is unrotated.
         base.GetComponent<Rigidbody>().transform.Translate(-base.transform.position.x, 0f, 0f);
-        if (num3 < 0.5f)
+        if (phase < 0.5f)
         {
-            float num4 = Mathf.SmoothStep(this.minX, this.maxX, num3 * 2f);
-            base.GetComponent<Rigidbody>().transform.Translate(num4, 0f, 0f);
+            float targetX = Mathf.SmoothStep(this.minX, this.maxX, phase * 2f);
+            base.GetComponent<Rigidbody>().transform.Translate(targetX, 0f, 0f);
         }
         else
         {
-            float num5 = Mathf.SmoothStep(this.maxX, this.minX, (num3 - 0.5f) * 2f);
-            base.GetComponent<Rigidbody>().transform.Translate(num5, 0f, 0f);
+            float targetX = Mathf.SmoothStep(this.maxX, this.minX, (phase - 0.5f) * 2f);
+            base.GetComponent<Rigidbody>().transform.Translate(targetX, 0f, 0f);
         }
         // Per-step movement used to carry objects; on the first step LastPosition is 0, so the
         // value is the whole x.

@@ -16,12 +16,12 @@ public class PlatformConfig :  UnityEngine.MonoBehaviour
 	// Use this for initialization
     private void Start()
     {
-        foreach (Transform transform1 in this.OptionalItemsNode)
+        foreach (Transform item in this.OptionalItemsNode)
         {
             // Each optional item is hidden with a 1 in 2 chance.
             if (UnityEngine.Random.Range(0, 2) == 1)
             {
-                transform1.gameObject.SetActive(false);
+                item.gameObject.SetActive(false);
             }
         }
     }

@@ -16,14 +16,14 @@ public class RandomChild :  UnityEngine.MonoBehaviour
         // Keeps one direct child at random and destroys the rest; an empty list leaves nothing to
         // do.
         Transform[] allChildren = this.GetAllChildren();
-        int num1 = UnityEngine.Random.Range(0, allChildren.Length);
-        for (int num2 = 0; num2 < allChildren.Length; num2++)
+        int keptIndex = UnityEngine.Random.Range(0, allChildren.Length);
+        for (int i = 0; i < allChildren.Length; i++)
         {
-            if (num1 != num2)
+            if (keptIndex != i)
             {
                 // Destroy takes effect at the end of the frame, so the children still exist until
                 // then.
-                UnityEngine.Object.Destroy(allChildren[num2].gameObject);
+                UnityEngine.Object.Destroy(allChildren[i].gameObject);
             }
         }
     }
@@ -50,23 +50,22 @@ public class RandomChild :  UnityEngine.MonoBehaviour
     {
         // Includes inactive objects and the object itself; the filters below keep only direct
         // children that carry no Camera.
-        Transform[] objArray1 = base.GetComponentsInChildren<Transform>(true);
-        List<Transform> list1 = new List<Transform>();
-        foreach (Transform transform1 in objArray1)
+        List<Transform> children = new List<Transform>();
+        foreach (Transform t in base.GetComponentsInChildren<Transform>(true))
         {
-            if (transform1.parent == null || transform1.parent.GetInstanceID() != base.transform.GetInstanceID())
+            if (t.parent == null || t.parent.GetInstanceID() != base.transform.GetInstanceID())
             {
                 continue;
             }
-            if (transform1.GetComponent<Camera>() != null)
+            if (t.GetComponent<Camera>() != null)
             {
                 continue;
             }
-            if (transform1.GetInstanceID() != base.transform.GetInstanceID())
+            if (t.GetInstanceID() != base.transform.GetInstanceID())
             {
-                list1.Add(transform1);
+                children.Add(t);
             }
         }
-        return list1.ToArray();
+        return children.ToArray();
     }
 }

@@ -16,10 +16,10 @@ public class RandomDecoration :  UnityEngine.MonoBehaviour
         // renderers have to start disabled for this to make a difference.
         if (UnityEngine.Random.Range(0f, 1f) <= this.DecorationProbability)
         {
-            Renderer[] componentsInChildren1 = base.GetComponentsInChildren<Renderer>();
+            Renderer[] renderers = base.GetComponentsInChildren<Renderer>();
             // With no child renderer the index is 0 into an empty array, which throws.
-            int num1 = UnityEngine.Random.Range(0, componentsInChildren1.Length);
-            componentsInChildren1[num1].enabled = true;
+            int index = UnityEngine.Random.Range(0, renderers.Length);
+            renderers[index].enabled = true;
         }
     }
 
