@@ -8,10 +8,6 @@ using UnityEngine;
 /// </summary>
 public class InitButton : BlockInit
 {
-    public InitButton()
-    {
-    }
-
     public override void Init(Cell cell, int x, int y)
     {
         string parameters = cell.Params;

@@ -9,10 +9,6 @@ using System;
 /// </summary>
 public class InitLevel : MonoBehaviour
 {
-    public InitLevel()
-    {
-    }
-
 	void Start ()
 	{
         print("Start Level");

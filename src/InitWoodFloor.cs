@@ -9,10 +9,6 @@ public class InitWoodFloor : BlockInit {
     public float LevelX;
     public float LevelY;
 
-    public InitWoodFloor()
-    {
-    }
-
     public override void Init(Cell cell, int x, int y)
     {
         LevelX = x;

@@ -4,10 +4,6 @@ using UnityEngine;
 
 public class MainMenu :  MonoBehaviour
 {
-    public MainMenu()
-    {
-    }
-	
 	void Start ()
 	{
         // Returning to the menu in single play goes straight back into the game scene.

@@ -17,10 +17,6 @@ public class MovingPlatformBehaviour :  UnityEngine.MonoBehaviour
     private float LastPosition;
     Vector2 Displacement;
 
-    public MovingPlatformBehaviour()
-    {
-    }
-
     public float GetCurrentDx()
     {
         // Distance from the left end, multiplied by dir, which is always 1.

@@ -9,10 +9,6 @@ public class PlatformConfig :  UnityEngine.MonoBehaviour
     public UnityEngine.Transform OptionalItemsNode;
     public UnityEngine.Transform PlatformNode;
 
-    public PlatformConfig()
-    {
-    }
-
 	// Use this for initialization
     private void Start()
     {

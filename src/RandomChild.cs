@@ -4,10 +4,6 @@ using System.Collections.Generic;
 
 public class RandomChild :  UnityEngine.MonoBehaviour
 {
-    public RandomChild()
-    {
-    }
-
     /// <summary>
     /// Awake is called when the script instance is being loaded.
     /// </summary>

@@ -5,10 +5,6 @@ public class RandomDecoration :  UnityEngine.MonoBehaviour
 {
     public float DecorationProbability = 0.25f;
 
-    public RandomDecoration()
-    {
-    }
-
 	// Use this for initialization
     private void Start()
     {

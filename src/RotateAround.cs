@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class RotateAround :  MonoBehaviour
 {
-    public RotateAround()
-    {
-    }
-
 	// Use this for initialization
     private void Start()
     {

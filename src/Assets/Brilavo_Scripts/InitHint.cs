@@ -7,10 +7,6 @@ namespace Assets.Brilavo_Scripts
     /// </summary>
     public class InitHint : BlockInit
     {
-        public InitHint()
-        {
-        }
-
         public override void Init(Cell cell, int x, int y)
         {
             base.GetComponent<HelpText>().Text = cell.Params;

@@ -4,10 +4,6 @@ namespace PlatformFramework.Core
 {
     public class Anchor
     {
-        public Anchor()
-        {
-        }
-
         public string Type { get; set; }
         public int X { get; set; }
         public int Y { get; set; }
