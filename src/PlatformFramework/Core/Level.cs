@@ -59,12 +59,10 @@ namespace PlatformFramework.Core
             // Starting slot i at i means equal sums give different letters in different slots.
             for (int i = 0; i < codeSize; ++i)
                 buffer[i] = i;
-            int idx;
             for (int i = 0; i < xml.Count(); ++i)
             {
                 // Adds characters into 20 slots in turn, e.g. character 23 goes to slot 3.
-                idx = i % codeSize;
-                buffer[idx] += (int)xml[i];
+                buffer[i % codeSize] += xml[i];
             }
             int mod = 26;
             // Each slot mod 26 gives a letter A to Z, e.g. a slot sum of 1000 gives 12, which is
@@ -72,12 +70,9 @@ namespace PlatformFramework.Core
             for (int i = 0; i < codeSize; ++i)
                 buffer[i] = buffer[i] % mod;
             string code = String.Empty;
-            char c;
             for (int i = 0; i < codeSize; ++i)
             {
-                c = 'A';
-                c = (char)(c + buffer[i]);
-                code += (char)c;
+                code += (char)('A' + buffer[i]);
             }
             return code;
         }

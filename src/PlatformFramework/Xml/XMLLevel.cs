@@ -19,24 +19,21 @@ namespace PlatformFramework.Xml
             // null.
             try
             {
-                var timestamp = document.FirstChild.Attributes["timestamp"].Value;
-                level.TimeStamp = timestamp;
+                level.TimeStamp = document.FirstChild.Attributes["timestamp"].Value;
             }
             catch 
             {
             }
             try
             {
-                var levelid = document.FirstChild.Attributes["levelid"].Value;
-                level.LevelId = levelid;
+                level.LevelId = document.FirstChild.Attributes["levelid"].Value;
             }
             catch
             {
             }
             try
             {
-                var questvariant = document.FirstChild.Attributes["questvariant"].Value;
-                level.QuestVariant = questvariant;
+                level.QuestVariant = document.FirstChild.Attributes["questvariant"].Value;
             }
             catch
             {
