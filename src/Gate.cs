@@ -5,15 +5,15 @@ using UnityEngine;
 /// Gate that slides up or rotates on Open, and closes again TimeToClose seconds after the last
 /// Open.
 /// </summary>
-public class Gate :  UnityEngine.MonoBehaviour
+public class Gate : MonoBehaviour
 {
     public enum GateState { Opening, Closing, Stopped }
     public enum GateType { MoveUp, Rotate }
     public enum GateDirection { Normal, Inverse }
 
-    public Gate.GateState CurrentState = Gate.GateState.Stopped;
-    public Gate.GateDirection Direction = Gate.GateDirection.Normal;
-    public Gate.GateType Type = Gate.GateType.MoveUp;
+    public GateState CurrentState = GateState.Stopped;
+    public GateDirection Direction = GateDirection.Normal;
+    public GateType Type = GateType.MoveUp;
     public float Amplitude = 3f;
     public float SpeedOpen = 3f;
     public float SpeedClose = 10f;
@@ -28,7 +28,7 @@ public class Gate :  UnityEngine.MonoBehaviour
 
     public void Open()
     {
-        this.CurrentState = Gate.GateState.Opening;
+        this.CurrentState = GateState.Opening;
         this.TimeWhenOpened = Time.timeSinceLevelLoad;
     }
 
@@ -43,7 +43,7 @@ public class Gate :  UnityEngine.MonoBehaviour
 
     public void Close()
     {
-        this.CurrentState = Gate.GateState.Closing;
+        this.CurrentState = GateState.Closing;
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ public class Gate :  UnityEngine.MonoBehaviour
     private void Start()
     {
         this.SaveCurrentPosition();
-        this.CurrentState = Gate.GateState.Stopped;
+        this.CurrentState = GateState.Stopped;
     }
 
     private void DebugKeyControl()
@@ -88,9 +88,9 @@ public class Gate :  UnityEngine.MonoBehaviour
         {
             this.Close();
         }
-        if (this.CurrentState == Gate.GateState.Opening)
+        if (this.CurrentState == GateState.Opening)
         {
-            if (this.Type == Gate.GateType.MoveUp)
+            if (this.Type == GateType.MoveUp)
             {
                 // MoveUp speed is scaled by deltaTime, so it is in units per second.
                 base.GetComponent<Rigidbody>().transform.Translate(0f, this.SpeedOpen * Time.deltaTime, 0f);
@@ -99,12 +99,12 @@ public class Gate :  UnityEngine.MonoBehaviour
                     // Moves back by the overshoot so the gate stops exactly at OriginalPosition +
                     // Amplitude.
                     base.GetComponent<Rigidbody>().transform.Translate(0f, ((this.OriginalPosition + this.Amplitude) - base.transform.position.y), 0f);
-                    this.CurrentState = Gate.GateState.Stopped;
+                    this.CurrentState = GateState.Stopped;
                 }
             }
-            else if (this.Type == Gate.GateType.Rotate)
+            else if (this.Type == GateType.Rotate)
             {
-                if (this.Direction == Gate.GateDirection.Normal)
+                if (this.Direction == GateDirection.Normal)
                 {
                     // Rotation is not scaled by deltaTime, so SpeedOpen counts degrees per frame
                     // and the opening speed depends on frame rate.
@@ -112,17 +112,17 @@ public class Gate :  UnityEngine.MonoBehaviour
                     // The turn is measured from the start angle in 0..360, so it stops past 360 too.
                     if ((base.transform.localRotation.eulerAngles.y - this.OriginalRotation + 360f) % 360f > this.Amplitude)
                     {
-                        this.CurrentState = Gate.GateState.Stopped;
+                        this.CurrentState = GateState.Stopped;
                     }
                 }
-                else if (this.Direction == Gate.GateDirection.Inverse)
+                else if (this.Direction == GateDirection.Inverse)
                 {
                     base.transform.Rotate(0f, -this.SpeedOpen, 0f,Space.World);
                     // Euler angles are reported in 0..360, so the inverse turn is measured downward
                     // from the start angle, e.g. from 0 with Amplitude 90 it stops below 270.
                     if ((this.OriginalRotation - base.transform.localRotation.eulerAngles.y + 360f) % 360f > this.Amplitude)
                     {
-                        this.CurrentState = Gate.GateState.Stopped;
+                        this.CurrentState = GateState.Stopped;
                     }
                 }
             }
@@ -131,10 +131,10 @@ public class Gate :  UnityEngine.MonoBehaviour
                 Debug.LogWarning("Unknown gate type");
             }
         }
-        else if (this.CurrentState == Gate.GateState.Closing)
+        else if (this.CurrentState == GateState.Closing)
         {
             // Only MoveUp gates move when closing; Rotate gates stay where they are.
-            if (this.Type == Gate.GateType.MoveUp)
+            if (this.Type == GateType.MoveUp)
             {
                 base.GetComponent<Rigidbody>().transform.Translate(0f, -this.SpeedClose * Time.deltaTime, 0f);
                 if (base.transform.position.y < this.OriginalPosition)
@@ -142,10 +142,10 @@ public class Gate :  UnityEngine.MonoBehaviour
                     // Moves up by the undershoot so the gate comes to rest exactly at
                     // OriginalPosition.
                     base.GetComponent<Rigidbody>().transform.Translate(0f, this.OriginalPosition - base.transform.position.y, 0f);
-                    this.CurrentState = Gate.GateState.Stopped;
+                    this.CurrentState = GateState.Stopped;
                 }
             }
-            else if (this.Type != Gate.GateType.Rotate)
+            else if (this.Type != GateType.Rotate)
             {
                 Debug.LogWarning("Unknown gate type");
             }

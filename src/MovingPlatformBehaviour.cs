@@ -5,7 +5,7 @@ using UnityEngine;
 /// Platform that moves back and forth around its start x with eased motion and carries bodies
 /// resting on it.
 /// </summary>
-public class MovingPlatformBehaviour :  UnityEngine.MonoBehaviour
+public class MovingPlatformBehaviour : MonoBehaviour
 {
     public float Speed = 2f;
     public float Amplitude = 2f;

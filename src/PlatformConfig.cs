@@ -4,10 +4,10 @@ using UnityEngine;
 /// <summary>
 /// Randomly hides optional decorations and lets the platform height be set in world terms.
 /// </summary>
-public class PlatformConfig :  UnityEngine.MonoBehaviour
+public class PlatformConfig : MonoBehaviour
 {
-    public UnityEngine.Transform OptionalItemsNode;
-    public UnityEngine.Transform PlatformNode;
+    public Transform OptionalItemsNode;
+    public Transform PlatformNode;
 
 	// Use this for initialization
     private void Start()

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-public class RandomChild :  UnityEngine.MonoBehaviour
+public class RandomChild : MonoBehaviour
 {
     /// <summary>
     /// Awake is called when the script instance is being loaded.

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class RandomDecoration :  UnityEngine.MonoBehaviour
+public class RandomDecoration : MonoBehaviour
 {
     public float DecorationProbability = 0.25f;
 

@@ -23,7 +23,7 @@ public class UnityLevel
     /// </summary>
     public static void Build(Level level, int extraX, int extraY)
     {
-        RootObject = new UnityEngine.GameObject("LevelBlocks");
+        RootObject = new GameObject("LevelBlocks");
         AddBlocks(level, extraX, extraY);
     }
 
